@@ -49,6 +49,7 @@ public class AdvertManager : MonoBehaviour
     {
         string appId = AndroidApp;
         MobileAds.Initialize(appId);
+        SetupRewardBasedVideo();
     }
 
     // Interstitial

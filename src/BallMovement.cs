@@ -83,13 +83,13 @@ public class BallMovement : MonoBehaviour
             }
         }
 
-        // isDeactivate is set on pickup and never cleared here, so this branch does not run while
-        // it stays true.
+        // isDeactivate is cleared on pickup and set when the warning plays, so it plays once.
         if (isShielded && !isDeactivate)
         {
             if (Time.time > shieldEndTime - shieldDeactivateDelay)
             {
                 _scene.soundsObject.PlayShieldsDown();
+                isDeactivate = true;
             }
         }
         // Reports local height every frame so the scene can track how far down the maze the ball
@@ -167,11 +167,7 @@ public class BallMovement : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// This is the 3D callback, which Unity does not call for 2D collisions, so nothing here clears
-    /// isGrounded.
-    /// </summary>
-    private void OnCollisionExit(Collision collision)
+    private void OnCollisionExit2D(Collision2D collision)
     {
         int layer = collision.gameObject.layer;
         if (layer == layerMaze)
@@ -208,7 +204,7 @@ public class BallMovement : MonoBehaviour
             theShield.sprite = ballShield;
             // Each pickup restarts the full duration rather than adding to what is left.
             shieldEndTime = Time.time + shieldDuration;
-            isDeactivate = true;
+            isDeactivate = false;
         }
         else
         {

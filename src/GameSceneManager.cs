@@ -498,6 +498,7 @@ public class GameSceneManager : MonoBehaviour
 	{
 		Debug.Log("IsIAPAvailable - " + iapManager.IsIAPAvailable());
 		ButtonHelper.MakeButtonEnabled(btnIAP, iapManager.IsIAPAvailable());
+		txtRemoveAdverts.text = iapManager.GetRemoveAdvertText();
 		if (iapManager.IsRemoveAdvertsPurchased())
 		{
 			// Saving the purchase here makes Start skip adverts on later launches.
