@@ -38,10 +38,11 @@ public static class Program
     {
         string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
         string command = words[0];
-        bool hasNumber = words.Length > 1 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out _);
-        float number = hasNumber ? float.Parse(words[1], CultureInfo.InvariantCulture) : 0f;
+        float number = 0f, speed = 10f;
+        bool hasNumber = words.Length > 1 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out number);
+        bool hasSpeed = words.Length < 3 || float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out speed);
         GameObject ball = scene.Game.goBall;
-        if (scene.Buttons.TryGetValue(command, out var button) && (command != "level" || hasNumber))
+        if (scene.Buttons.TryGetValue(command, out var button) && (command != "level" || (hasNumber && number == (int)number)))
         {
             if (!button.button.gameObject.activeInHierarchy || !button.button.interactable)
             {
@@ -66,7 +67,7 @@ public static class Program
         {
             scene.Frames((int)Math.Round(number / Scene.Step));
         }
-        else if ((command == "hit" && words.Length > 1) || (command == "fall" && hasNumber))
+        else if ((command == "hit" && words.Length > 1 && hasSpeed) || (command == "fall" && hasNumber))
         {
             if (!ball.activeInHierarchy)
             {
@@ -79,7 +80,6 @@ public static class Program
             }
             else
             {
-                float speed = words.Length > 2 ? float.Parse(words[2], CultureInfo.InvariantCulture) : 10f;
                 if (!Hit(scene, words[1], speed))
                 {
                     Console.WriteLine("nothing named " + words[1] + " is in play");
