@@ -110,14 +110,17 @@ public static class Program
         Input.SetPointer(false, to);
     }
 
-    /// <summary>The ball touches the nearest active object whose name starts with name, while falling at speed.</summary>
+    /// <summary>The nearest active object to the ball, not on it, whose name starts with name.</summary>
+    public static Transform Nearest(GameObject ball, string name) => Engine.FindActive<Transform>()
+        .Where(t => t.name.StartsWith(name, StringComparison.Ordinal) && t.gameObject != ball && t.parent != ball.transform)
+        .OrderBy(t => new Vector2(t.position.x - ball.transform.position.x, t.position.y - ball.transform.position.y).magnitude)
+        .FirstOrDefault();
+
+    /// <summary>The ball touches the nearest object whose name starts with name, while falling at speed.</summary>
     private static bool Hit(Scene scene, string name, float speed)
     {
         GameObject ball = scene.Game.goBall;
-        Transform target = Engine.FindActive<Transform>()
-            .Where(t => t.name.StartsWith(name, StringComparison.Ordinal) && t.gameObject != ball && t.parent != ball.transform)
-            .OrderBy(t => new Vector2(t.position.x - ball.transform.position.x, t.position.y - ball.transform.position.y).magnitude)
-            .FirstOrDefault();
+        Transform target = Nearest(ball, name);
         if (target == null)
         {
             return false;

@@ -25,11 +25,7 @@ namespace GoogleMobileAds.Api
         public string Message;
     }
 
-    public class Reward : EventArgs
-    {
-        public string Type;
-        public double Amount;
-    }
+    public class Reward : EventArgs { }
 
     public class AdSize
     {
@@ -85,7 +81,7 @@ namespace GoogleMobileAds.Api
         {
             loaded = false;
             OnAdOpening?.Invoke(this, EventArgs.Empty);
-            OnAdRewarded?.Invoke(this, new Reward { Type = "reward", Amount = 1 });
+            OnAdRewarded?.Invoke(this, new Reward());
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
     }

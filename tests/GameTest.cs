@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -69,11 +68,8 @@ public abstract class GameTest
         return output.ToString();
     }
 
-    /// <summary>The nearest active object to the ball whose name starts with name.</summary>
-    protected GameObject Nearest(string name) => Engine.FindActive<Transform>()
-        .Where(t => t.name.StartsWith(name))
-        .OrderBy(t => new Vector2(t.position.x - scene.Ball.transform.position.x, t.position.y - scene.Ball.transform.position.y).magnitude)
-        .First().gameObject;
+    /// <summary>What a hit command with that name would touch.</summary>
+    protected GameObject Nearest(string name) => Program.Nearest(game.goBall, name).gameObject;
 
     protected float MazeAngle => Mathf.DeltaAngle(0f, game.goCentre.transform.eulerAngles.z);
 
