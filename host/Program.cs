@@ -78,13 +78,10 @@ public static class Program
             {
                 Fall(scene, number);
             }
-            else
+            else if (!Hit(scene, words[1], speed))
             {
-                if (!Hit(scene, words[1], speed))
-                {
-                    Console.WriteLine("nothing named " + words[1] + " is in play");
-                    return;
-                }
+                Console.WriteLine("nothing named " + words[1] + " is in play");
+                return;
             }
         }
         else
