@@ -105,6 +105,13 @@ public class AdvertManager : MonoBehaviour
     public void RequestBanner()
     {
         string adUnitId = AndroidBanner;
+
+        // A failed load requests again, so the previous banner is destroyed before it is replaced.
+        if (bannerView != null)
+        {
+            bannerView.Destroy();
+        }
+
         this.bannerView = new BannerView(adUnitId, AdSize.SmartBanner, AdPosition.Bottom);
 
         // Called when an ad request failed to load.

@@ -470,6 +470,7 @@ public class GameSceneManager : MonoBehaviour
 		// The same level is reloaded, because the current level is not advanced, and the score
 		// starts again from 0.
 		score = 0;
+		txtScore.text = score.ToString();
 		BallMovement ballMovement = goBall.GetComponent<BallMovement>();
 		ballMovement.LevelReset();
 		tmpLevelCompleted.gameObject.SetActive(value: false);
