@@ -23,7 +23,7 @@ public class Flame : MonoBehaviour
 
 	private void Start()
 	{
-		goFlame.SetActive(value: false);
+		goFlame.SetActive(false);
 		nextFlameUp = Time.time + flameHiddenAnimationDuration;
 		// Starting at zero height makes the first rise grow from nothing.
 		goFlame.transform.localScale = new Vector3(goFlame.transform.localScale.x, 0f, goFlame.transform.localScale.z);
@@ -53,7 +53,7 @@ public class Flame : MonoBehaviour
 					// Snapping to exactly zero keeps the next rise from starting at a leftover
 					// fraction.
 					goFlame.transform.localScale = new Vector3(goFlame.transform.localScale.x, 0f, goFlame.transform.localScale.z);
-					goFlame.SetActive(value: false);
+					goFlame.SetActive(false);
 					isFlamming = false;
 					nextFlameUp = Time.time + flameHiddenAnimationDuration;
 				}
@@ -72,7 +72,7 @@ public class Flame : MonoBehaviour
 			flameUp = true;
 			nextFlameAnim = Time.time + flameAnimationDuration / 10f;
 			isFlamming = true;
-			goFlame.SetActive(value: true);
+			goFlame.SetActive(true);
 		}
 	}
 }

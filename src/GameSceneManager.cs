@@ -113,7 +113,7 @@ public class GameSceneManager : MonoBehaviour
 		_ringData = new RingData();
 		// -1 is Unity's SleepTimeout.NeverSleep, which stops the screen dimming during play.
 		Screen.sleepTimeout = -1;
-		btnExit.gameObject.SetActive(value: true);
+		btnExit.gameObject.SetActive(true);
 		UnityEngine.AudioListener.volume = (appManager.playSound ? 1 : 0);
 		txtLevel.text = appManager.GetCurrentLevel().ToString();
 	}
@@ -129,8 +129,8 @@ public class GameSceneManager : MonoBehaviour
 		}
 		else
 		{
-			btnIAP.gameObject.SetActive(value: false);
-			btnRestore.gameObject.SetActive(value: false);
+			btnIAP.gameObject.SetActive(false);
+			btnRestore.gameObject.SetActive(false);
 		}
 		goDragRound.transform.DORotate(new Vector3(0f, 0f, -30f), 2f).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.InOutQuad);
 		goExDragRound.transform.DORotate(new Vector3(0f, 0f, -30f), 2f).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.InOutQuad);
@@ -209,13 +209,13 @@ public class GameSceneManager : MonoBehaviour
 		gamePaused = true;
 		MazeMovement mazeMovement = goCentre.GetComponent<MazeMovement>();
 		mazeMovement.freezeControls = true;
-		goBall.SetActive(value: false);
+		goBall.SetActive(false);
 		LoadLevel();
 		BallMovement ballMovement = goBall.GetComponent<BallMovement>();
 		ballMovement.LevelReset();
 		mazeMovement.freezeControls = false;
 		gamePaused = false;
-		goBall.SetActive(value: true);
+		goBall.SetActive(true);
 	}
 
 	public void btnExitApp()
@@ -226,7 +226,7 @@ public class GameSceneManager : MonoBehaviour
 	public void btnOpenInsructions()
 	{
 		panelCubeInsructions.transform.DOScale(0.5f, 0f);
-		panelCubeInsructions.gameObject.SetActive(value: true);
+		panelCubeInsructions.gameObject.SetActive(true);
 		panelCubeInsructions.transform.DOScale(1f, 1f).SetEase(Ease.OutBounce);
 	}
 
@@ -237,7 +237,7 @@ public class GameSceneManager : MonoBehaviour
 
 	private void btnCloseInsructionsOnComplete()
 	{
-		panelCubeInsructions.gameObject.SetActive(value: false);
+		panelCubeInsructions.gameObject.SetActive(false);
 	}
 
 	public void btnDebugPanel()
@@ -260,7 +260,7 @@ public class GameSceneManager : MonoBehaviour
 		if (levelsSinceInterstitial > 2)
 		{
 			gamePaused = true;
-			goBall.SetActive(value: false);
+			goBall.SetActive(false);
 			MazeMovement mazeMovement = goCentre.GetComponent<MazeMovement>();
 			mazeMovement.freezeControls = true;
 			adverts.ShowInterstitial();
@@ -278,7 +278,7 @@ public class GameSceneManager : MonoBehaviour
 
 	public void LoadLevel()
 	{
-		goBall.SetActive(value: false);
+		goBall.SetActive(false);
 		int level = appManager.GetCurrentLevel();
 		CubeRingLevelData cubeRingLevelData = _ringData.GetLevelData(level);
 		// Past the last level, progress wraps back to level 1 and that level is loaded instead.
@@ -304,8 +304,8 @@ public class GameSceneManager : MonoBehaviour
 			levelTime = cubeRingLevelData.TimeToComplete;
 			timeLeft = cubeRingLevelData.TimeToComplete;
 			txtTimeLeft.text = cubeRingLevelData.TimeToComplete.ToString();
-			txtTimeLabel.gameObject.SetActive(value: true);
-			txtTimeLeft.gameObject.SetActive(value: true);
+			txtTimeLabel.gameObject.SetActive(true);
+			txtTimeLeft.gameObject.SetActive(true);
 			// StartGame and UnlockControlsAfterAdOrLevelProgress set this again, so the countdown
 			// really begins when play starts.
 			timeEndLevel = Time.time + (float)levelTime;
@@ -314,8 +314,8 @@ public class GameSceneManager : MonoBehaviour
 		{
 			levelTime = 0;
 			gameTimeBased = false;
-			txtTimeLabel.gameObject.SetActive(value: false);
-			txtTimeLeft.gameObject.SetActive(value: false);
+			txtTimeLabel.gameObject.SetActive(false);
+			txtTimeLeft.gameObject.SetActive(false);
 		}
 		int levelBallStartHeight = _ringData.GetLevelBallStartHeight(level);
 		// The ball starts 5 units above the level's start height, at z -9.
@@ -327,8 +327,8 @@ public class GameSceneManager : MonoBehaviour
 	{
 		txtScoreLabel.text = "Best:";
 		txtScore.text = appManager.GetHighScore().ToString();
-		panelGameOver.SetActive(value: true);
-		panelInstructions.SetActive(value: true);
+		panelGameOver.SetActive(true);
+		panelInstructions.SetActive(true);
 		LoadLevel();
 	}
 
@@ -336,21 +336,21 @@ public class GameSceneManager : MonoBehaviour
 	{
 		BallMovement ballMovement = goBall.GetComponent<BallMovement>();
 		ballMovement.ResetBallDeath();
-		goBall.SetActive(value: true);
+		goBall.SetActive(true);
 		// Each call uses up one of the saved extra-instruction showings. GameStarted hides the
 		// panel on the first touch.
 		if (appManager.ShowExtraInstructions())
 		{
 			gameStartedNoTouch = true;
-			panelExtraInsructions.SetActive(value: true);
+			panelExtraInsructions.SetActive(true);
 		}
 		gameOver = false;
 		gamePaused = false;
 		score = 0;
 		timeEndLevel = Time.time + (float)levelTime;
-		panelInstructions.SetActive(value: false);
-		panelGameOver.SetActive(value: false);
-		btnRestart.gameObject.SetActive(value: true);
+		panelInstructions.SetActive(false);
+		panelGameOver.SetActive(false);
+		btnRestart.gameObject.SetActive(true);
 		txtScoreLabel.text = "Score";
 		txtScore.text = score.ToString();
 	}
@@ -360,7 +360,7 @@ public class GameSceneManager : MonoBehaviour
 		if (gameStartedNoTouch)
 		{
 			gameStartedNoTouch = false;
-			panelExtraInsructions.SetActive(value: false);
+			panelExtraInsructions.SetActive(false);
 		}
 	}
 
@@ -386,7 +386,7 @@ public class GameSceneManager : MonoBehaviour
 	private IEnumerator LevelCompletedASync()
 	{
 		gamePaused = true;
-		goBall.SetActive(value: false);
+		goBall.SetActive(false);
 		MazeMovement m = goCentre.GetComponent<MazeMovement>();
 		m.freezeControls = true;
 		soundsObject.PlayLevelUp();
@@ -411,7 +411,7 @@ public class GameSceneManager : MonoBehaviour
 			tmpLevelCompleted.text = "Level Complete!";
 		}
 		tmpLevelCompleted.transform.DOScale(3f, 0f);
-		tmpLevelCompleted.gameObject.SetActive(value: true);
+		tmpLevelCompleted.gameObject.SetActive(true);
 		tmpLevelCompleted.transform.DOScale(1f, 1f).SetEase(Ease.OutBounce);
 		m.LevelupAnimationStart();
 		yield return new WaitForSeconds(3f);
@@ -419,7 +419,7 @@ public class GameSceneManager : MonoBehaviour
 		LoadLevel();
 		BallMovement ballMovement = goBall.GetComponent<BallMovement>();
 		ballMovement.LevelReset();
-		tmpLevelCompleted.gameObject.SetActive(value: false);
+		tmpLevelCompleted.gameObject.SetActive(false);
 		// Controls are unlocked exactly once: here if no advert was shown, otherwise when the
 		// advert finishes.
 		if (!ShowInterstitial())
@@ -432,7 +432,7 @@ public class GameSceneManager : MonoBehaviour
 	{
 		MazeMovement mazeMovement = goCentre.GetComponent<MazeMovement>();
 		gamePaused = false;
-		goBall.SetActive(value: true);
+		goBall.SetActive(true);
 		mazeMovement.freezeControls = false;
 		// Restarting the deadline keeps time spent on the animation or advert off the level clock.
 		timeEndLevel = Time.time + (float)levelTime;
@@ -441,7 +441,7 @@ public class GameSceneManager : MonoBehaviour
 	public void GameOver()
 	{
 		gameOver = true;
-		btnRestart.gameObject.SetActive(value: false);
+		btnRestart.gameObject.SetActive(false);
 		appManager.GameOverScored(score);
 		ShowInterstitial();
 		// Invoke finds the method by its name as a string, so renaming ReadyToPlay silently stops
@@ -451,18 +451,18 @@ public class GameSceneManager : MonoBehaviour
 
 	public void OutOfTime()
 	{
-		btnRestart.gameObject.SetActive(value: false);
+		btnRestart.gameObject.SetActive(false);
 		StartCoroutine(OutOfTimeASync());
 	}
 
 	private IEnumerator OutOfTimeASync()
 	{
-		goBall.SetActive(value: false);
+		goBall.SetActive(false);
 		MazeMovement m = goCentre.GetComponent<MazeMovement>();
 		m.freezeControls = true;
 		tmpLevelCompleted.text = "Out of Time!";
 		tmpLevelCompleted.transform.DOScale(3f, 0f);
-		tmpLevelCompleted.gameObject.SetActive(value: true);
+		tmpLevelCompleted.gameObject.SetActive(true);
 		tmpLevelCompleted.transform.DOScale(1f, 1f).SetEase(Ease.OutBounce);
 		gamePaused = true;
 		yield return new WaitForSeconds(3f);
@@ -473,10 +473,10 @@ public class GameSceneManager : MonoBehaviour
 		txtScore.text = score.ToString();
 		BallMovement ballMovement = goBall.GetComponent<BallMovement>();
 		ballMovement.LevelReset();
-		tmpLevelCompleted.gameObject.SetActive(value: false);
+		tmpLevelCompleted.gameObject.SetActive(false);
 		gamePaused = false;
-		goBall.SetActive(value: true);
-		btnRestart.gameObject.SetActive(value: true);
+		goBall.SetActive(true);
+		btnRestart.gameObject.SetActive(true);
 		m.freezeControls = false;
 	}
 
@@ -505,8 +505,8 @@ public class GameSceneManager : MonoBehaviour
 			// Saving the purchase here makes Start skip adverts on later launches.
 			Debug.Log("HandleIAPStateChange: AdvertsRemovedPurchased");
 			appManager.AdvertsRemovedPurchased();
-			btnIAP.gameObject.SetActive(value: false);
-			btnRestore.gameObject.SetActive(value: false);
+			btnIAP.gameObject.SetActive(false);
+			btnRestore.gameObject.SetActive(false);
 			adverts.HideBanner();
 		}
 	}

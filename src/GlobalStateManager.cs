@@ -64,9 +64,9 @@ public sealed class GlobalStateManager
 
 	public void LoadSettings()
 	{
-		playMusic = DRALADEXPlayerPrefs.GetBool("playMusic", defValue: true);
-		playSound = DRALADEXPlayerPrefs.GetBool("playSound", defValue: true);
-		removedAdverts = DRALADEXPlayerPrefs.GetBool("removedAdverts", defValue: false);
+		playMusic = DRALADEXPlayerPrefs.GetBool("playMusic", true);
+		playSound = DRALADEXPlayerPrefs.GetBool("playSound", true);
+		removedAdverts = DRALADEXPlayerPrefs.GetBool("removedAdverts", false);
 		highScore = DRALADEXPlayerPrefs.GetInt("highScore", 0);
 		currentLevel = DRALADEXPlayerPrefs.GetInt("currentLevel", 1);
 		gamesPlayed = DRALADEXPlayerPrefs.GetInt("gamesPlayed", 0);
