@@ -114,7 +114,7 @@ public class GameSceneManager : MonoBehaviour
 		// -1 is Unity's SleepTimeout.NeverSleep, which stops the screen dimming during play.
 		Screen.sleepTimeout = -1;
 		btnExit.gameObject.SetActive(true);
-		UnityEngine.AudioListener.volume = (appManager.playSound ? 1 : 0);
+		AudioListener.volume = (appManager.playSound ? 1 : 0);
 		txtLevel.text = appManager.GetCurrentLevel().ToString();
 	}
 
@@ -191,11 +191,11 @@ public class GameSceneManager : MonoBehaviour
 		soundsObject.PlayButtonClick();
 		if (appManager.playSound)
 		{
-			UnityEngine.AudioListener.volume = 1f;
+			AudioListener.volume = 1f;
 		}
 		else
 		{
-			UnityEngine.AudioListener.volume = 0f;
+			AudioListener.volume = 0f;
 		}
 		settingSoundButton.GetComponent<Image>().sprite = (appManager.playSound ? playSoundOnButton : playSoundOffButton);
 	}
@@ -308,7 +308,7 @@ public class GameSceneManager : MonoBehaviour
 			txtTimeLeft.gameObject.SetActive(true);
 			// StartGame and UnlockControlsAfterAdOrLevelProgress set this again, so the countdown
 			// really begins when play starts.
-			timeEndLevel = Time.time + (float)levelTime;
+			timeEndLevel = Time.time + levelTime;
 		}
 		else
 		{
@@ -347,7 +347,7 @@ public class GameSceneManager : MonoBehaviour
 		gameOver = false;
 		gamePaused = false;
 		score = 0;
-		timeEndLevel = Time.time + (float)levelTime;
+		timeEndLevel = Time.time + levelTime;
 		panelInstructions.SetActive(false);
 		panelGameOver.SetActive(false);
 		btnRestart.gameObject.SetActive(true);
@@ -435,7 +435,7 @@ public class GameSceneManager : MonoBehaviour
 		goBall.SetActive(true);
 		mazeMovement.freezeControls = false;
 		// Restarting the deadline keeps time spent on the animation or advert off the level clock.
-		timeEndLevel = Time.time + (float)levelTime;
+		timeEndLevel = Time.time + levelTime;
 	}
 
 	public void GameOver()

@@ -30,11 +30,11 @@ public class IAPManager : IStoreListener
 	{
 		add
 		{
-			_OnIAPChanged = (OnIAPChanged)System.Delegate.Combine(_OnIAPChanged, value);
+			_OnIAPChanged += value;
 		}
 		remove
 		{
-			_OnIAPChanged = (OnIAPChanged)System.Delegate.Remove(_OnIAPChanged, value);
+			_OnIAPChanged -= value;
 		}
 	}
 
@@ -140,7 +140,7 @@ public class IAPManager : IStoreListener
 			{
 				removeAdverts = item;
 			}
-			Debug.Log("IAP Available: " + string.Join(" - ", new string[5]
+			Debug.Log("IAP Available: " + string.Join(" - ", new string[]
 			{
 				item.metadata.localizedTitle,
 				item.metadata.localizedDescription,

@@ -95,8 +95,7 @@ public class RingData
         // Returns null for an unknown level, unlike GetLevelBallStartHeight.
         if (_leveldef == null)
         {
-            theData = null;
-            return theData;
+            return null;
         }
 
         theData.Level = level;
