@@ -111,8 +111,7 @@ public class GameSceneManager : MonoBehaviour
 		adverts.SetScene(this);
 		adverts.OnInterstitialDoneEvent += OnInterstitialDone;
 		_ringData = new RingData();
-		// -1 is Unity's SleepTimeout.NeverSleep, which stops the screen dimming during play.
-		Screen.sleepTimeout = -1;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		btnExit.gameObject.SetActive(true);
 		AudioListener.volume = (appManager.playSound ? 1 : 0);
 		txtLevel.text = appManager.GetCurrentLevel().ToString();

@@ -44,7 +44,7 @@ public sealed class GlobalStateManager
 
 	private GlobalStateManager()
 	{
-		Screen.sleepTimeout = -1;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		LoadSettings();
 	}
 
