@@ -197,18 +197,18 @@ public class BallMovement : MonoBehaviour
 
     public void SwitchShield(bool shieldOn)
     {
-        SpriteRenderer theShield = goBallImage.GetComponent<SpriteRenderer>();
+        SpriteRenderer ballImage = goBallImage.GetComponent<SpriteRenderer>();
         if (shieldOn)
         {
             _scene.soundsObject.PlayShieldsUp();
-            theShield.sprite = ballShield;
+            ballImage.sprite = ballShield;
             // Each pickup restarts the full duration rather than adding to what is left.
             shieldEndTime = Time.time + shieldDuration;
             isDeactivate = false;
         }
         else
         {
-            theShield.sprite = ballNormal;
+            ballImage.sprite = ballNormal;
         }
         isShielded = shieldOn;
     }
