@@ -4,7 +4,7 @@ using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>One short test for each job in shared/JOBS.md, in its order.</summary>
+/// <summary>One short test for each job the game offers.</summary>
 public class JobTests : GameTest
 {
     [Fact]
